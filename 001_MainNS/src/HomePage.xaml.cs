@@ -1,4 +1,3 @@
-using Microsoft.AppCenter.Analytics;
 using Newtonsoft.Json;
 using Plugin.DeviceOrientation;
 using System;
