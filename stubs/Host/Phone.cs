@@ -25,7 +25,7 @@ namespace Host
     public class Phone : ISharedCode, IDisposable
     {
         readonly TextWriter output;
-        readonly string store;
+        public readonly string Store;
         readonly UiThread ui;
         readonly Queue<(string[] buttons, Action<string> answer)> alerts = new Queue<(string[], Action<string>)>();
         string webViewCookies = "";
@@ -36,7 +36,7 @@ namespace Host
         public Phone(TextWriter output, string store)
         {
             this.output = TextWriter.Synchronized(output);
-            this.store = store;
+            Store = store;
             ui = new UiThread(this.output);
         }
 
@@ -240,7 +240,10 @@ namespace Host
                     return;
                 case Layout layout when tap != null:
                     var tiles = new List<Shown>();
-                    Walk(layout, tiles);
+                    foreach (var child in layout.Children)
+                    {
+                        Walk(child, tiles);
+                    }
                     items.Add(new Shown("tile", tiles.FirstOrDefault(item => item.kind == "label")?.text, tap));
                     return;
             }
@@ -282,26 +285,26 @@ namespace Host
 
         public T NativeGet<T>(string key)
         {
-            var file = Path.Combine(store, "native", key);
+            var file = Path.Combine(Store, "native", key);
             return File.Exists(file) ? JsonConvert.DeserializeObject<T>(File.ReadAllText(file)) : default(T);
         }
 
         public void NativeSet<T>(string key, T value)
         {
-            Directory.CreateDirectory(Path.Combine(store, "native"));
-            File.WriteAllText(Path.Combine(store, "native", key), JsonConvert.SerializeObject(value));
+            Directory.CreateDirectory(Path.Combine(Store, "native"));
+            File.WriteAllText(Path.Combine(Store, "native", key), JsonConvert.SerializeObject(value));
         }
 
         public string KeyChainGet(string key)
         {
-            var file = Path.Combine(store, "keychain", key);
+            var file = Path.Combine(Store, "keychain", key);
             return File.Exists(file) ? File.ReadAllText(file) : null;
         }
 
         public void KeyChainSet(string key, string value)
         {
-            Directory.CreateDirectory(Path.Combine(store, "keychain"));
-            File.WriteAllText(Path.Combine(store, "keychain", key), value);
+            Directory.CreateDirectory(Path.Combine(Store, "keychain"));
+            File.WriteAllText(Path.Combine(Store, "keychain", key), value);
         }
 
         // The organisation's page for a forgotten login, in the phone's browser.

@@ -51,7 +51,7 @@ namespace Host
 
         public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => new HttpClient().GetStreamAsync(uri, cancellationToken);
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("no isolated storage on this phone");
+        public IIsolatedStorageFile GetUserStoreForApplication() => new AppStorage(Path.Combine(phone.Store, "app"));
 
         public void OpenUriAction(Uri uri) => phone.openBrowser(uri.ToString());
 
@@ -70,6 +70,30 @@ namespace Host
             {
             }
         }
+    }
+
+    // The app's own files (Forms keeps its image cache there), in a folder of the phone's store.
+    class AppStorage : IIsolatedStorageFile
+    {
+        readonly string root;
+
+        public AppStorage(string root)
+        {
+            this.root = root;
+        }
+
+        public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Path.Combine(root, path)));
+
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Path.Combine(root, path)));
+
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Path.Combine(root, path)));
+
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTime(Path.Combine(root, path))));
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) =>
+            Task.FromResult<Stream>(File.Open(Path.Combine(root, path), mode, access, share));
     }
 
     // A phone held upright.
