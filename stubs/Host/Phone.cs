@@ -59,7 +59,6 @@ namespace Host
                 new App();
                 MainPage.Pushed += (sender, e) => Show(e.Page, MainPage.Navigation.NavigationStack.Reverse().Skip(1).FirstOrDefault());
                 MainPage.Popped += (sender, e) => Show(MainPage.CurrentPage, e.Page);
-                MainPage.PoppedToRoot += (sender, e) => Show(MainPage.CurrentPage, ((PoppedToRootEventArgs)e).PoppedPages.LastOrDefault());
                 MainPage.IsPlatformEnabled = true;
                 MainPage.CurrentPage.IsPlatformEnabled = true;
                 MainPage.SendAppearing();
@@ -94,11 +93,11 @@ namespace Host
                 else if (command == "tap")
                 {
                     var target = Scan(MainPage.CurrentPage).FirstOrDefault(item => item.tap != null && string.Equals(item.text, rest, StringComparison.OrdinalIgnoreCase));
-                    if (target.tap == null)
+                    if (target == null)
                     {
                         output.WriteLine("nothing to tap named \"" + rest + "\"");
                     }
-                    target.tap?.Invoke();
+                    target?.tap();
                 }
                 else if (command == "type")
                 {
@@ -285,26 +284,26 @@ namespace Host
 
         public T NativeGet<T>(string key)
         {
-            var file = Path.Combine(Store, "native", key);
-            return File.Exists(file) ? JsonConvert.DeserializeObject<T>(File.ReadAllText(file)) : default(T);
+            var text = Read("native", key);
+            return text == null ? default(T) : JsonConvert.DeserializeObject<T>(text);
         }
 
-        public void NativeSet<T>(string key, T value)
-        {
-            Directory.CreateDirectory(Path.Combine(Store, "native"));
-            File.WriteAllText(Path.Combine(Store, "native", key), JsonConvert.SerializeObject(value));
-        }
+        public void NativeSet<T>(string key, T value) => Write("native", key, JsonConvert.SerializeObject(value));
 
-        public string KeyChainGet(string key)
+        public string KeyChainGet(string key) => Read("keychain", key);
+
+        public void KeyChainSet(string key, string value) => Write("keychain", key, value);
+
+        string Read(string folder, string key)
         {
-            var file = Path.Combine(Store, "keychain", key);
+            var file = Path.Combine(Store, folder, key);
             return File.Exists(file) ? File.ReadAllText(file) : null;
         }
 
-        public void KeyChainSet(string key, string value)
+        void Write(string folder, string key, string text)
         {
-            Directory.CreateDirectory(Path.Combine(Store, "keychain"));
-            File.WriteAllText(Path.Combine(Store, "keychain", key), value);
+            Directory.CreateDirectory(Path.Combine(Store, folder));
+            File.WriteAllText(Path.Combine(Store, folder, key), text);
         }
 
         // The organisation's page for a forgotten login, in the phone's browser.
