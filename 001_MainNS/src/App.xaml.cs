@@ -46,6 +46,7 @@ namespace MainNS
         public App()
         {
             InitializeComponent();
+            // The directory's own colours, until an organisation brings its own.
             foreach (var setting in DataService.OrgListDataService.Instance.OrgListViewModel("").DefaultSettings)
             {
                 Resources[setting.Key] = setting.Value;
