@@ -81,7 +81,7 @@ namespace MainNS
 			navGrid.ColumnDefinitions.Add(c1);
 			navGrid.ColumnDefinitions.Add(c2);
 
-			var number = App.orgNav.Count() / 2;
+			var number = (App.orgNav.Count() + 1) / 2;
 			for (int j = 0; j < number; j++)
 			{
 				var r = new RowDefinition();
@@ -200,7 +200,7 @@ namespace MainNS
 						}
 						else
 						{
-							await App.Navigation.PushAsync(new HomePage(), true);
+							await App.Navigation.PushAsync(new MembersOnly(navitem.ItemAction.SubNavItems.ToList<NavModel>()), true);
 						}
 						
 					}

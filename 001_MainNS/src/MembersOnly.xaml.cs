@@ -105,9 +105,9 @@ namespace MainNS
             navGrid.ColumnDefinitions.Add(columnDefinition1);
             navGrid.ColumnDefinitions.Add(columnDefinition2);
 
-            // Each pair of tiles gets one fixed-height row: 6 items give 3 rows, 100 high on
-            // Android phones and 120 elsewhere.
-            for (var i = 0; i < CurrentNav.Count() / 2; i++)
+            // Each pair of tiles, and a last odd one, gets one fixed-height row: 5 or 6 items
+            // give 3 rows, 100 high on Android phones and 120 elsewhere.
+            for (var i = 0; i < (CurrentNav.Count() + 1) / 2; i++)
             {
                 var rowDefinition = new RowDefinition();
                 rowDefinition.Height =
@@ -246,7 +246,7 @@ namespace MainNS
                             }
                             else
                             {
-                                await App.Navigation.PushAsync(new HomePage(), true);
+                                await App.Navigation.PushAsync(new MembersOnly(new List<NavModel>(navitem.ItemAction.SubNavItems)), true);
                             }
                         }
                     }),

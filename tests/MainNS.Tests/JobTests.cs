@@ -55,6 +55,10 @@ namespace MainNS.Tests
             app.Run("back");
             Assert.Contains("page: Member Login", app.Run("tap Members Area", "show"));
             app.Run("back");
+            var programs = app.Run("tap Programs", "show");
+            Assert.Contains("tile \"Learn to Row\" (tap)", programs);
+            Assert.DoesNotContain("tile \"About Us\"", programs);
+            app.Run("back");
             Assert.Contains("error: ", app.Run("tap Call Us"));
             Assert.Contains("app closed", app.Run("back"));
         }
@@ -86,6 +90,14 @@ namespace MainNS.Tests
                 Assert.Contains("remember your username and password", shown);
                 Assert.Contains("toolbar \"Log out\" (tap)", shown);
                 Assert.Contains("tile \"Directory\" (tap)", shown);
+                // Five tiles take three rows, each of the fixed tile height.
+                var rows = ((NavigationPage)Application.Current.MainPage).CurrentPage.FindByName<Grid>("navGrid").RowDefinitions;
+                Assert.Equal(3, rows.Count);
+                Assert.All(rows, row => Assert.True(row.Height.IsAbsolute));
+                var committees = app.Run("tap Committees", "show");
+                Assert.Contains("tile \"Minutes\" (tap)", committees);
+                Assert.DoesNotContain("tile \"Directory\"", committees);
+                app.Run("back");
                 Assert.Contains("page: Member Login", app.Run("tap Log out", "show"));
                 Assert.Equal(HttpStatusCode.Unauthorized, (await App.httpclient.GetAsync(App.APIURL + "/api/members")).StatusCode);
                 store = app.Store;
