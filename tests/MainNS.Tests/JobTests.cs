@@ -91,7 +91,7 @@ namespace MainNS.Tests
                 Assert.Contains("toolbar \"Log out\" (tap)", shown);
                 Assert.Contains("tile \"Directory\" (tap)", shown);
                 // Five tiles take three rows, each of the fixed tile height.
-                var rows = ((NavigationPage)Application.Current.MainPage).CurrentPage.FindByName<Grid>("navGrid").RowDefinitions;
+                var rows = app.Phone.MainPage.CurrentPage.FindByName<Grid>("navGrid").RowDefinitions;
                 Assert.Equal(3, rows.Count);
                 Assert.All(rows, row => Assert.True(row.Height.IsAbsolute));
                 var committees = app.Run("tap Committees", "show");
