@@ -172,7 +172,7 @@ namespace MainNS
                 if (!App.SharedCode.NativeGet<bool>(App.settingsPrefix() + "FirstLogin"))
                 {
                     // ask to deal with new login
-                    if (Device.RuntimePlatform == "iOS" && App.SharedCode.touchIDAvailable())
+                    if (Device.RuntimePlatform == Device.iOS && App.SharedCode.touchIDAvailable())
                     {
                         App.SharedCode.AlertConfirm("Authentication", "Would you like to use " + hardwareLogin + " ID to login next time?", "Yes", "No", yesTouchIDLogin, null);
                     }

@@ -111,7 +111,7 @@ namespace MainNS
             {
                 var rowDefinition = new RowDefinition();
                 rowDefinition.Height =
-                    new GridLength(Device.RuntimePlatform == "Android" && Device.Idiom == TargetIdiom.Phone ? 100 :
+                    new GridLength(Device.RuntimePlatform == Device.Android && Device.Idiom == TargetIdiom.Phone ? 100 :
                         120);
                 navGrid.RowDefinitions.Add(rowDefinition);
             }

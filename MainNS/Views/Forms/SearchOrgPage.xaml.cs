@@ -39,7 +39,7 @@ namespace MainNS.Views.Forms
                         if (!string.IsNullOrEmpty(Cryptor.AzureKey))
                         {
 
-                            if (App.APIURL != "https://www.bridania.example") { App.resetAPI(); } // Reset the API url to the Prod URL if another one was set
+                            if (App.APIURL != App.ProdAPIURL) { App.resetAPI(); } // Reset the API url to the Prod URL if another one was set
                             (BindingContext as SearchOrgViewModel).SearchClicked(null); // This call will instantiate the search automatically
                         }
                     });

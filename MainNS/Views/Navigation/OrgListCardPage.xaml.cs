@@ -51,7 +51,7 @@ namespace MainNS.Views.Navigation
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            if (App.APIURL != "https://www.bridania.example")
+            if (App.APIURL != App.ProdAPIURL)
             {
                 App.resetAPI();
             }
