@@ -69,8 +69,8 @@ namespace MainNS.Views.Navigation
 
             if (!String.IsNullOrEmpty("YOUR_UNIVERSAL_APP_ID"))
             {
-                var conTaxt = BindingContext as OrgListViewModel;
-                conTaxt.NavigateToNextPage(conTaxt.orgList[0]);
+                var viewModel = BindingContext as OrgListViewModel;
+                viewModel.NavigateToNextPage(viewModel.orgList[0]);
             }
 
         }
