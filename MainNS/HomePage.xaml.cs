@@ -76,10 +76,8 @@ namespace MainNS
 			//start Navigation
 			var labelStyle = (Style)Application.Current.Resources["NavLabelFontSize"];
 
-			var c1 = new ColumnDefinition();
-			var c2 = new ColumnDefinition();
-			navGrid.ColumnDefinitions.Add(c1);
-			navGrid.ColumnDefinitions.Add(c2);
+			navGrid.ColumnDefinitions.Add(new ColumnDefinition());
+			navGrid.ColumnDefinitions.Add(new ColumnDefinition());
 
 			var number = (App.orgNav.Count() + 1) / 2;
 			for (int j = 0; j < number; j++)

@@ -97,14 +97,12 @@ namespace MainNS
                 }
                 // if biometric login set to true, call it!
                 if (App.SharedCode.NativeGet<bool>(App.settingsPrefix() + "UseTouchID")) {
-                    Action<bool> action = touchValid;
-                    App.SharedCode.touchID(action);
+                    App.SharedCode.touchID(touchValid);
                 }
                 btnTouchID.GestureRecognizers.Add(new TapGestureRecognizer
                 {
                     Command = new Command(() => {
-                        Action<bool> action = touchValid;
-                        App.SharedCode.touchID(action);
+                        App.SharedCode.touchID(touchValid);
                     })
                 });
             } else

@@ -99,11 +99,9 @@ namespace MainNS
                 bg.Source = App.ImageBackground;
             }
 
-            var style = ((Style) Application.Current.Resources["NavLabelFontSize"]);
-            var columnDefinition1 = new ColumnDefinition();
-            var columnDefinition2 = new ColumnDefinition();
-            navGrid.ColumnDefinitions.Add(columnDefinition1);
-            navGrid.ColumnDefinitions.Add(columnDefinition2);
+            var style = (Style) Application.Current.Resources["NavLabelFontSize"];
+            navGrid.ColumnDefinitions.Add(new ColumnDefinition());
+            navGrid.ColumnDefinitions.Add(new ColumnDefinition());
 
             // Each pair of tiles, and a last odd one, gets one fixed-height row: 5 or 6 items
             // give 3 rows, 100 high on Android phones and 120 elsewhere.
@@ -189,8 +187,7 @@ namespace MainNS
                             // The chosen title is matched back to its item, so with duplicate
                             // titles the first item wins.
                             var actionitems = navitem.ItemAction.ActionSheetItems.Select(item => item.Title).ToArray();
-                            var result = await DisplayActionSheet(navitem.ItemAction.Title, "Cancel", null, actionitems);
-                            var action = result;
+                            var action = await DisplayActionSheet(navitem.ItemAction.Title, "Cancel", null, actionitems);
                             // On Cancel or dismiss (null), navitem keeps type "actionsheet", which
                             // no branch below handles, so nothing happens.
                             if ((action ?? "Cancel") != "Cancel")
